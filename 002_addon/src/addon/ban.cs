@@ -2,6 +2,7 @@ using System;
 using System.Xml.Serialization;
 using System.Linq;
 using System.Security.Cryptography;
+using AdminTools;
 
 using GTAServer;
 

@@ -17,7 +17,7 @@ namespace AdminTools_tp
             Account account = Accounts.GetAccount(sender, true);
             if (message.StartsWith("/tp"))
             {
-                if (account == null || account.Level < Level.Trusted)
+                if (account == null || account.Level < Privilege.Trusted)
                 {
                     Program.ServerInstance.SendChatMessageToPlayer(sender, "ACCESS DENIED", "Insufficient privileges.");
                     return;
