@@ -12,8 +12,8 @@ namespace AdminTools_time {
         }
 
         public override void OnCommandCalled(Client sender, string message, string[] args) {
-            var accounts = Accounts.GetAccount(sender, true);
-            if (accounts is null || accounts.Level < 1) {
+            var account = Accounts.GetAccount(sender, true);
+            if (account is null || account.Level < 1) {
                 Program.ServerInstance.SendChatMessageToPlayer(sender, "ACCESS DENIED", "Insufficent privileges.");
                 return;
             }
@@ -37,7 +37,7 @@ namespace AdminTools_time {
                 AdminTools2.ServerTime = new TimeSpan(hour, minute, 0);
                 Program.ServerInstance.SendNativeCallToAllPlayers((ulong)Hash.SET_CLOCK_TIME, AdminTools2.ServerTime.Hours, AdminTools2.ServerTime.Minutes, AdminTools2.ServerTime.Seconds);
                 Program.ServerInstance.SendNativeCallToAllPlayers((ulong)Hash.PAUSE_CLOCK, true);
-                Console.WriteLine($"ADMINTOOLS: {(accounts.Name + " (" + sender.DisplayName + ")")} has changed the time to {AdminTools2.ServerTime}");
+                Console.WriteLine($"ADMINTOOLS: {(account.Name + " (" + sender.DisplayName + ")")} has changed the time to {AdminTools2.ServerTime}");
             }
         }
     }
