@@ -13,7 +13,7 @@ namespace AdminTools_time {
 
         public override void OnCommandCalled(Client sender, string message, string[] args) {
             var account = Accounts.GetAccount(sender, true);
-            if (account is null || account.Level < 1) {
+            if (account is null || account.Level < Privilege.Trusted) {
                 Program.ServerInstance.SendChatMessageToPlayer(sender, "ACCESS DENIED", "Insufficent privileges.");
                 return;
             }
